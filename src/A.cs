@@ -86,6 +86,7 @@ public class A : MonoBehaviour
 #endif
 		State.GetState();
 		Transition.SetInit(Init);
+		GameSDKAd.Create();
 	}
 
 	void Init()

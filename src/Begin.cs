@@ -38,6 +38,7 @@ public class Begin : MonoBehaviour
 			{
 				// Saving the key before GoToScene means OnNext, if still called, also proceeds.
 				State.SaveStr(IS_FIRST_LOGING_GAME, "true");
+				E.ClearTimeout(timeOut);
 				contSplash.StartHide();
 				GoToScene();
 			});
