@@ -69,7 +69,9 @@ public sealed class GameSession : IDisposable
     /// by L/10 degrees about the screen axis across the drag, so it undoes the rotation's part
     /// about an axis in the screen plane and leaves the turn about Z.
     /// </summary>
-    public string SolvingDrag(string name = "cont0", float cx = 540, float cy = 960)
+    public string SolvingDrag(string name = "cont0") => Drag(Swing(name), 1);
+
+    (double dx, double dy) Swing(string name)
     {
         float[] q = Rotation(name);
         double n = Math.Sqrt(q[2] * q[2] + q[3] * q[3]), tz = q[2] / n, tw = q[3] / n;
@@ -77,8 +79,59 @@ public sealed class GameSession : IDisposable
         if (sw < 0) (sx, sy, sw) = (-sx, -sy, -sw);
         double angle = 2 * Math.Acos(Math.Min(1, sw)) * 180 / Math.PI, s = Math.Sqrt(sx * sx + sy * sy);
         if (s == 0) s = 1;
-        double length = 10 * angle, dx = sy / s * length, dy = -sx / s * length;
-        return string.Format(CultureInfo.InvariantCulture, "drag {0:0.###} {1:0.###} {2:0.###} {3:0.###}", cx - dx / 2, cy - dy / 2, cx + dx / 2, cy + dy / 2);
+        return (sy / s * 10 * angle, -sx / s * 10 * angle);
+    }
+
+    static string Drag((double dx, double dy) d, int parts) => string.Format(CultureInfo.InvariantCulture,
+        "drag {0:0.###} {1:0.###} {2:0.###} {3:0.###}", 540 - d.dx / parts / 2, 960 - d.dy / parts / 2, 540 + d.dx / parts / 2, 960 + d.dy / parts / 2);
+
+    /// <summary>The turn about Z in degrees: what is left when the object faces the camera.</summary>
+    public double ZAngle(string name)
+    {
+        float[] q = Rotation(name);
+        return 2 * Math.Atan2(q[2], q[3]) * 180 / Math.PI;
+    }
+
+    /// <summary>
+    /// Turns each container to face the camera in drags too slow to carry on after the finger
+    /// lifts, switching to the next container with btnChangeCont.
+    /// </summary>
+    public void FaceCamera(params string[] names)
+    {
+        for (int n = 0; n < names.Length; n++)
+        {
+            if (n > 0) Do("click btnChangeCont");
+            var d = Swing(names[n]);
+            int parts = (int)Math.Ceiling(Math.Sqrt(d.dx * d.dx + d.dy * d.dy) / 140);
+            for (int i = 0; i < parts; i++) Do(Drag(d, parts));
+        }
+    }
+
+    /// <summary>With the Z button on, turns the active container about Z in slow drags around the centre.</summary>
+    public void TurnZ(double degrees)
+    {
+        for (double from = 0; Math.Abs(degrees) > 0.5; )
+        {
+            double step = Math.Clamp(degrees, -60, 60), to = from + step * Math.PI / 180;
+            Do(string.Format(CultureInfo.InvariantCulture, "drag {0:0.###} {1:0.###} {2:0.###} {3:0.###}",
+                540 + 100 * Math.Cos(from), 960 + 100 * Math.Sin(from), 540 + 100 * Math.Cos(to), 960 + 100 * Math.Sin(to)));
+            (from, degrees) = (to, degrees - step);
+        }
+    }
+
+    /// <summary>How far cont1 must turn about Z to agree with cont0, in -180..180 degrees.</summary>
+    public double ZGap()
+    {
+        double turn = ZAngle("cont0") - ZAngle("cont1");
+        return turn - 360 * Math.Round(turn / 360);
+    }
+
+    /// <summary>Solves a hard puzzle: both containers face the camera, then cont1 turns to cont0's angle.</summary>
+    public void SolveHard()
+    {
+        FaceCamera("cont0", "cont1");
+        Do("click btnZrotation");
+        TurnZ(ZGap());
     }
 
     public void Dispose()
