@@ -77,25 +77,17 @@ public class Complete {
         btnsCompleteLayer.SetActive(isVis);
     }
 
-    /// <summary>
-    /// Reached before the factor is set below, so points use the factor left from the previous
-    /// solve.
-    /// </summary>
     int priorPoints, step;
     private void _Start() {
         // The opening demo solve awards no points and saves no record.
         if(!A.boolStartingGame) {
             priorPoints = State.points;
-                
-            if(State.difficultyId == 0) SetPoints(0);
-            else if(State.difficultyId == 1) SetPoints(3);
-            else if(State.difficultyId == 2) SetPoints(6);
 
             record.SetActive(false);
             if(!A.isRandomForm) {
                 string recordKey = "rec" + State.difficultyId + A.imagesGroupName + A.imageId;
                 // A record is saved only when it is the first time or it is faster; a slower solve
-                // halves the next award.
+                // halves this award.
                 if(!State.HasKey(recordKey) || A.spentTime < State.LoadF(recordKey)) {
                     State.SaveF(recordKey, A.spentTime);
                     pointsFactor = 1;
@@ -113,6 +105,10 @@ public class Complete {
                 if(A.isReload) pointsFactor = 2;
                 else pointsFactor = 1;
             }
+
+            if(State.difficultyId == 0) SetPoints(0);
+            else if(State.difficultyId == 1) SetPoints(3);
+            else if(State.difficultyId == 2) SetPoints(6);
         }
         linesScaling = particlesScaling = 1f;
 
@@ -189,8 +185,8 @@ public class Complete {
         }
 
         time.text = Math.Round(A.spentTime, 3, MidpointRounding.AwayFromZero) + " " + A.text["_seconds"];
-        // Points count up in about 20 steps; if fewer than 20 points were added, step is 0.
-        step = (State.points - priorPoints)/20;
+        // Points count up in about 20 steps of at least 1.
+        step = Math.Max(1, (State.points - priorPoints)/20);
         points.text = priorPoints + " " + A.text["_points"];
         completeLevelText.text = A.imageId + "";
 
@@ -217,10 +213,12 @@ public class Complete {
         }
         updateId = 0;
 
-        points.text = priorPoints + " " + A.text["_points"];
         priorPoints += step;
-        if(priorPoints > State.points)
+        if(priorPoints >= State.points) {
+            priorPoints = State.points;
             E.RemoveUpdate(SetPointsText);
+        }
+        points.text = priorPoints + " " + A.text["_points"];
     }
 
     private void SetAddedPointsText() {
