@@ -157,7 +157,9 @@ public static class Program
                 case ParticleSystem p:
                     var particles = new ParticleSystem.Particle[p.particleCount];
                     p.GetParticles(particles);
-                    s += " particles " + particles.Length + (particles.Length > 0 ? " alpha " + F(particles.Average(q => q.startColor.a)) : "");
+                    if (particles.Length > 0)
+                        s += " particles " + particles.Length + " alpha " + F(particles.Average(q => q.startColor.a)) + " around " +
+                            particles.Aggregate(Vector3.zero, (sum, q) => sum + q.position) / particles.Length;
                     break;
                 case SpriteRenderer r: s += " sprite alpha " + F(r.color.a); break;
                 case AudioSource a: s += " audio " + (a.clip ? a.clip.name : "none") + (a.isPlaying ? " playing" : " stopped"); break;

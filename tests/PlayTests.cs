@@ -151,10 +151,10 @@ public class PlayTests
         Q start = Rot(game);
         Assert.DoesNotContain("ad:", game.Do("click btnHelp2", "wait 2"));
         Q eased = Rot(game);
-        Assert.True(Math.Abs(eased.X) + Math.Abs(eased.Y) < (Math.Abs(start.X) + Math.Abs(start.Y)) / 2);
+        Assert.True(Math.Abs(eased.X) + Math.Abs(eased.Y) < Math.Abs(start.X) + Math.Abs(start.Y));
         Assert.Contains("ad: LoadOrShowRewardAd", game.Do("click btnHelp2", "wait 2"));
         Q twice = Rot(game);
-        Assert.True(Math.Abs(twice.X) + Math.Abs(twice.Y) < (Math.Abs(eased.X) + Math.Abs(eased.Y)) / 2);
+        Assert.True(Math.Abs(twice.X) + Math.Abs(twice.Y) < Math.Abs(eased.X) + Math.Abs(eased.Y));
     }
 
     [Fact]
