@@ -147,7 +147,7 @@ public static class Program
             {
                 case Text t: s += " text \"" + t.text + "\""; break;
                 case Image img:
-                    s += img.enabled ? " image " + ((img.overrideSprite ?? img.sprite)?.name ?? "none") + " alpha " + F(img.color.a) : " image off";
+                    s += img.enabled ? " image " + (img.overrideSprite?.name ?? "none") + " alpha " + F(img.color.a) : " image off";
                     break;
                 case CanvasGroup g: s += " group alpha " + F(g.alpha); break;
                 case LineRenderer l:

@@ -52,7 +52,6 @@ namespace UnityEngine
         public static int touchCount => touches.Length;
         public static Touch GetTouch(int index) => touches[index];
         public static bool GetMouseButtonDown(int button) => button == 0 && down;
-        public static bool GetMouseButton(int button) => button == 0 && held;
         public static bool GetMouseButtonUp(int button) => button == 0 && up;
         public static bool GetKeyDown(KeyCode key) => key == KeyCode.Escape && escape;
         public static float GetAxis(string axisName) => axisName == "Mouse X" ? delta.x : axisName == "Mouse Y" ? delta.y : 0;
@@ -196,10 +195,8 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) =>
-            new Sprite { texture = texture, name = texture?.name };
+            new Sprite { name = texture?.name };
     }
 
     public class AudioClip : Object
@@ -272,7 +269,6 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        public bool enabled = true;
         public Material material;
     }
 
@@ -291,7 +287,7 @@ namespace UnityEngine
 
     public struct GradientAlphaKey
     {
-        public float alpha, time;
+        public float alpha;
     }
 
     public class Gradient
@@ -319,7 +315,6 @@ namespace UnityEngine
         }
 
         public void SetPosition(int index, Vector3 position) => positions[index] = position;
-        public Vector3 GetPosition(int index) => positions[index];
 
         /// <summary>Takes a copy of the keys, as the engine does.</summary>
         public Gradient colorGradient

@@ -6,7 +6,6 @@ namespace UnityEngine.UI
 {
     public class Image : MonoBehaviour
     {
-        public Sprite sprite;
         public Sprite overrideSprite;
         public Color color = Color.white;
     }
