@@ -164,7 +164,7 @@ public static class Program
                 case SpriteRenderer r: s += " sprite alpha " + F(r.color.a); break;
                 case AudioSource a: s += " audio " + (a.clip ? a.clip.name : "none") + (a.isPlaying ? " playing" : " stopped"); break;
             }
-        if (go.transform.localPosition != Vector3.zero) s += " at " + go.transform.localPosition;
+        if (go.transform.localPosition.magnitude >= 0.005f) s += " at " + go.transform.localPosition;
         if (!go.transform.localRotation.Equals(Quaternion.identity)) s += " rot " + go.transform.localRotation;
         return s;
     }
