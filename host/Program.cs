@@ -91,8 +91,9 @@ public static class Program
     static void Drag(Vector2[] from, Vector2[] to)
     {
         const int steps = 10;
+        Vector2 Along(int finger, float f) => from[finger] + (to[finger] - from[finger]) * f;
         Touch[] At(float f, TouchPhase phase) =>
-            from.Select((p, i) => new Touch { position = p + (to[i] - p) * f, phase = phase }).ToArray();
+            from.Select((p, i) => new Touch { position = Along(i, f), phase = phase }).ToArray();
         if (from.Length == 1)
         {
             Input.MoveMouse(from[0]);
@@ -100,7 +101,7 @@ public static class Program
             Frames(1);
             for (int i = 1; i <= steps; i++)
             {
-                Input.MoveMouse(At(i / (float)steps, TouchPhase.Moved)[0].position);
+                Input.MoveMouse(Along(0, i / (float)steps));
                 Frames(1);
             }
             Input.SetMouseButton(false);

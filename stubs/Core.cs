@@ -100,10 +100,10 @@ namespace UnityEngine
         }
 
         public static GameObject Find(string name) =>
-            Engine.objects.FirstOrDefault(o => o.name == name && !o.destroyed && o.activeInHierarchy);
+            Engine.objects.FirstOrDefault(o => o.name == name && o.activeInHierarchy);
 
         public static GameObject[] FindGameObjectsWithTag(string tag) =>
-            Engine.objects.Where(o => o.tag == tag && !o.destroyed && o.activeInHierarchy).ToArray();
+            Engine.objects.Where(o => o.tag == tag && o.activeInHierarchy).ToArray();
     }
 
     public class Component : Object
@@ -243,6 +243,7 @@ namespace UnityEngine
     /// </summary>
     public static class Engine
     {
+        /// <summary>Live objects only: a destroyed object or behaviour leaves these lists at once.</summary>
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
@@ -295,7 +296,7 @@ namespace UnityEngine
         {
             if (pendingScene != null) LoadScene();
             foreach (var b in behaviours.ToList())
-                if (!b.started && !b.destroyed && b.isActiveAndEnabled)
+                if (!b.started && b.isActiveAndEnabled)
                 {
                     b.started = true;
                     Send(b, "Start");
@@ -321,7 +322,7 @@ namespace UnityEngine
         static void Each(string message)
         {
             foreach (var b in behaviours.ToList())
-                if (b.started && !b.destroyed && b.isActiveAndEnabled) Send(b, message);
+                if (b.started && b.isActiveAndEnabled) Send(b, message);
         }
 
         /// <summary>Runs a coroutine to its next yield; false when it has ended.</summary>

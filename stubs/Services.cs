@@ -88,7 +88,7 @@ namespace UnityEngine
     {
         static Dictionary<string, (string type, string value)> values;
 
-        public static string FilePath => Environment.GetEnvironmentVariable("GAME_PREFS")
+        static readonly string FilePath = Environment.GetEnvironmentVariable("GAME_PREFS")
             ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".game-prefs");
 
         static Dictionary<string, (string type, string value)> Values
