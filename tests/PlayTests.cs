@@ -89,6 +89,22 @@ public class PlayTests
     }
 
     [Fact]
+    public void LevelsPastTheDrawnOnesPlayAsThemselvesAndUnlockTheNext()
+    {
+        using var game = new GameSession(StartTests.ReturningPlayer("Main_solved_id\tint\t4", "Butterflies_solved_id\tint\t2"));
+        game.Do("wait 3", "click levelFrameRight(Clone) 2", "wait 5");
+        Assert.Contains("text \"4\"", game.Do("show levelText"));
+        game.Do(game.SolvingDrag(), "wait 8", "click btnHome", "wait 2", "click Butterflies", "wait 2", "click levelFrameRight(Clone)", "wait 5");
+        Assert.Equal(new[] { "1", "5" }, new[] { "Main4", "Main_solved_id" }.Select(game.Saved));
+        Assert.Contains("text \"2\"", game.Do("show levelText"));
+        game.Do(game.SolvingDrag(), "wait 8", "click btnHome", "wait 2");
+        Assert.Equal(new[] { "1", "3" }, new[] { "Butterflies2", "Butterflies_solved_id" }.Select(game.Saved));
+        var menu = game.Do("show content").Split('\n');
+        Assert.Contains("image previews/Butterflies/0002", menu[Array.FindIndex(menu, l => l.Contains("text \"2\"")) - 1]);
+        Assert.Contains("lock image off", menu[Array.FindIndex(menu, l => l.Contains("text \"3\"")) + 2]);
+    }
+
+    [Fact]
     public void RandomFormFadesToANewPaletteWhenSolved()
     {
         using var game = new GameSession(StartTests.ReturningPlayer());
