@@ -6,7 +6,7 @@ using Q = System.Numerics.Quaternion;
 /// <summary>Jobs 5 to 10: turning, random forms, completion, after a solve, hints, difficulty.</summary>
 public class PlayTests
 {
-    static GameSession LevelOne(params string[] prefs)
+    internal static GameSession LevelOne(params string[] prefs)
     {
         var game = new GameSession(StartTests.ReturningPlayer(prefs));
         game.Do("wait 3", "click levelFrameLeft(Clone)", "wait 5");
@@ -22,8 +22,16 @@ public class PlayTests
     /// <summary>The turn from one rotation to the next, in world space.</summary>
     static Q Turn(Q from, Q to) => to * Q.Conjugate(from);
 
-    static string[] Colours(string shown) =>
+    internal static string[] Colours(string shown) =>
         shown.Split('\n').Where(l => l.Contains(" line 2 points ")).Select(l => l.Split(' ').SkipWhile(w => w != "points").ElementAt(1)).ToArray();
+
+    /// <summary>A level button in `show content`: its frame (with the preview), text, number frame and lock.</summary>
+    internal static string[] LevelButton(GameSession game, int level)
+    {
+        var menu = game.Do("show content").Split('\n');
+        int text = Array.FindIndex(menu, l => l.Contains("text \"" + level + "\""));
+        return menu[(text - 1)..(text + 3)];
+    }
 
     static float Alpha(string shown) => float.Parse(shown.Split('\n')[0].Split(" alpha ")[1].Split(' ')[0], System.Globalization.CultureInfo.InvariantCulture);
 
@@ -81,11 +89,10 @@ public class PlayTests
         Assert.Equal(new[] { "1", "2", "100" }, new[] { "Main1", "Main_solved_id", "points" }.Select(game.Saved));
         Assert.NotNull(game.Saved("rec0Main1"));
         Assert.Contains("scene Menu", game.Do("click btnHome", "wait 2"));
-        var menu = game.Do("show content").Split('\n');
-        int one = Array.FindIndex(menu, l => l.Contains("text \"1\""));
-        Assert.Contains("image previews/Main/0001", menu[one - 1]);
-        Assert.DoesNotContain("image off", menu[one + 1]);
-        Assert.Contains("lock image off", menu[Array.FindIndex(menu, l => l.Contains("text \"2\"")) + 2]);
+        var one = LevelButton(game, 1);
+        Assert.Contains("image previews/Main/0001", one[0]);
+        Assert.DoesNotContain("image off", one[2]);
+        Assert.Contains("lock image off", LevelButton(game, 2)[3]);
     }
 
     [Fact]
@@ -99,9 +106,8 @@ public class PlayTests
         Assert.Contains("text \"2\"", game.Do("show levelText"));
         game.Do(game.SolvingDrag(), "wait 8", "click btnHome", "wait 2");
         Assert.Equal(new[] { "1", "3" }, new[] { "Butterflies2", "Butterflies_solved_id" }.Select(game.Saved));
-        var menu = game.Do("show content").Split('\n');
-        Assert.Contains("image previews/Butterflies/0002", menu[Array.FindIndex(menu, l => l.Contains("text \"2\"")) - 1]);
-        Assert.Contains("lock image off", menu[Array.FindIndex(menu, l => l.Contains("text \"3\"")) + 2]);
+        Assert.Contains("image previews/Butterflies/0002", LevelButton(game, 2)[0]);
+        Assert.Contains("lock image off", LevelButton(game, 3)[3]);
     }
 
     [Fact]

@@ -26,8 +26,7 @@ public class PointsTests
     [Fact]
     public void ASlowerReplayAndAReplayedRandomFormGetHalfAndTheNextFirstSolveTheWhole()
     {
-        using var game = new GameSession(StartTests.ReturningPlayer());
-        game.Do("wait 3", "click levelFrameLeft(Clone)", "wait 5");
+        using var game = PlayTests.LevelOne();
         game.Do(game.SolvingDrag(), "wait 8");
         Assert.Equal("Points text \"100 分\"", Shown(game));
         game.Do("click btnReload", "wait 8");

@@ -63,13 +63,12 @@ public class StartTests
     [Fact]
     public void LevelOneIsScatteredInItsColoursAndADragTurnsIt()
     {
-        using var game = new GameSession(ReturningPlayer());
-        game.Do("wait 3", "click levelFrameLeft(Clone)", "wait 5");
-        var cont = game.Do("show cont0").Split('\n');
-        Assert.Contains("particles 24", cont[0]);
-        var colours = cont.Skip(1).Where(l => l.Contains("line 2 points")).Select(l => l.Split(' ').SkipWhile(w => w != "points").ElementAt(1)).ToList();
+        using var game = PlayTests.LevelOne();
+        string cont = game.Do("show cont0");
+        Assert.Contains("particles 24", cont.Split('\n')[0]);
+        var colours = PlayTests.Colours(cont);
         // 0001.svg: a polygon of 4 sides, a polyline of 2, a line and a path of 5, in three colours.
-        Assert.Equal(12, colours.Count);
+        Assert.Equal(12, colours.Length);
         Assert.Equal(3, colours.Distinct().Count());
         float[] before = game.Rotation("cont0");
         game.Do("drag 500 900 600 900", "wait 1");
@@ -90,8 +89,7 @@ public class StartTests
         {
             Assert.Contains("scene Menu", again.Do("wait 3"));
             Assert.Equal(new[] { "2", "1", "100" }, new[] { "Main_solved_id", "Main1", "points" }.Select(again.Saved));
-            var levelTwo = again.Do("show content").Split('\n').SkipWhile(l => !l.Contains("text \"2\"")).Skip(2).First();
-            Assert.Contains("lock image off", levelTwo);
+            Assert.Contains("lock image off", PlayTests.LevelButton(again, 2)[3]);
         }
     }
 }
