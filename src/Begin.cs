@@ -36,9 +36,11 @@ public class Begin : MonoBehaviour
 		{
 			enterGameBtn.onClick.AddListener(() =>
 			{
-				// Saving the key before GoToScene means OnNext, if still called, also proceeds.
+				// The timer and the splash's own click are cancelled, so OnNext can't start a second
+				// transition.
 				State.SaveStr(IS_FIRST_LOGING_GAME, "true");
 				E.ClearTimeout(timeOut);
+				btn.onClick.RemoveListener(OnNext);
 				contSplash.StartHide();
 				GoToScene();
 			});

@@ -38,7 +38,9 @@ public class StartTests
     public void IntroSolvesItselfShowsStarsWithoutPointsAndLeadsToTheMenuOnce()
     {
         using var game = new GameSession();
-        game.Do("click enterGameBtn", "wait 10");
+        // Entering before the splash's 2 s timer and tapping the splash start the intro only once.
+        string entered = game.Do("click enterGameBtn", "click splash", "wait 10");
+        Assert.Equal(new[] { "ad: InitGameSdk", "scene StartingGameScene" }, entered.Split('\n').Where(l => l.Length > 0));
         Assert.Contains("completeStatsLayer group alpha 1", game.Do("show completeStatsLayer"));
         Assert.Contains("Points text \"\"", game.Do("show Points"));
         Assert.All(new[] { "Star1", "Star2", "Star3" }, s => Assert.Contains(s + " image", game.Do("show " + s)));
