@@ -43,6 +43,8 @@ public class ParticleSys
 
 		particleSystem.Simulate(0.01f);
 		particles = new ParticleSystem.Particle[_particlesLength];
+		// Reads the simulated particles back, so the ones set below keep their long lifetime.
+		particleSystem.GetParticles(particles);
 		for(int n=0;n<particles.Length;n++)
 		{
 			// Near-zero size hides particles until SetParticle gives them real values.
