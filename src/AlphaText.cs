@@ -55,11 +55,13 @@ public class AlphaText
 
     public void StartShow ()
     {
+        E.RemoveUpdate (DownAlpha);
         E.AddUpdate (UpAlpha);
     }
 
     public void StartHide ()
     {
+        E.RemoveUpdate (UpAlpha);
         E.AddUpdate (DownAlpha);
     }
 
