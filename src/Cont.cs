@@ -38,6 +38,8 @@ public class Cont {
     public void StartShow() {
         // Fade-in starts at 0.35 and grows by 10% per frame, reaching 1 in about 11 frames.
         linesUpAlpha = psUpAlpha = minAlpha;
+        E.RemoveUpdate(DownLinesAlpha);
+        E.RemoveUpdate(DownPsAlpha);
         E.AddUpdate(UpLinesAlpha);
         E.AddUpdate(UpPsAlpha);
     }
