@@ -249,6 +249,7 @@ public class Generator : MonoBehaviour
       {
         linesSum = oldSum;
         stopNewLine = true;
+        break;
       }
     }
   }
