@@ -87,7 +87,7 @@ public class E : MonoBehaviour
         if (isTouch)
         {
           if (Input.GetTouch(0).phase == TouchPhase.Moved) TouchMove();
-          else if (Input.GetTouch(0).phase == TouchPhase.Ended) TouchEnd();
+          else if (Input.GetTouch(0).phase == TouchPhase.Ended || Input.GetTouch(0).phase == TouchPhase.Canceled) TouchEnd();
         }
         // Going back to one finger re-arms two-finger start detection.
         isMultiTouch = false;
