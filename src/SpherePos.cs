@@ -56,6 +56,12 @@ public class SpherePos : MonoBehaviour
             endPoint.y = Mathf.Sin(angle) * ins_point1X;
             endPoint.x = Mathf.Sqrt(Mathf.Abs(Mathf.Pow(ins_point1X, 2) - Mathf.Pow(endPoint.y, 2)));
         }
+        else
+        {
+            // The camera ray through the centre crosses the sphere at its near and far poles.
+            ins_point2Z = -sphereRadius;
+            ins_point1Z = sphereRadius;
+        }
 
         startPoint.z = ins_point2Z;
         endPoint.z = ins_point1Z;
@@ -149,24 +155,25 @@ public class SpherePos : MonoBehaviour
 
         Vector3 Calc()
         {
+            float pointZ;
             if (_offsetRelativeZ == 0)
             {
                 if (Random.Range(0f, 1f) > 0.3f)
                 {
-                    _offsetRelativeZ = Random.Range(endPoint.z, startPoint.z);
+                    pointZ = Random.Range(endPoint.z, startPoint.z);
                 }
                 else
                 {
-                    _offsetRelativeZ = Random.Range(endPoint.z, 0);
+                    pointZ = Random.Range(endPoint.z, 0);
                 }
             }
             else
             {
-                _offsetRelativeZ += Random.Range(-distBetweenPoints, distBetweenPoints);
+                pointZ = _offsetRelativeZ + Random.Range(-distBetweenPoints, distBetweenPoints);
             }
 
             Vector3 dir = startPoint - A.camTf.position;
-            float k = (_offsetRelativeZ - A.camTf.position.z) / dir.z;
+            float k = (pointZ - A.camTf.position.z) / dir.z;
             return A.camTf.position + dir * k;
         }
 
