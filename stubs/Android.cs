@@ -5,8 +5,10 @@ using System;
 
 namespace UnityEngine
 {
-    public class AndroidJavaObject
+    public class AndroidJavaObject : IDisposable
     {
+        public void Dispose() { }
+
         public void Call(string methodName, params object[] args)
         {
             Console.WriteLine("ad: " + methodName);
