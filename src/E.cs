@@ -65,7 +65,10 @@ public class E : MonoBehaviour
   {
     for (methodId = 0; methodId < updateCallbacks.Count; methodId++)
     {
-      updateCallbacks[methodId]();
+      System.Action method = updateCallbacks[methodId];
+      method();
+      // A callback that removed itself or an earlier one moved the next one down to this index.
+      if (methodId < updateCallbacks.Count && updateCallbacks[methodId] != method) methodId--;
     }
   }
 
@@ -142,7 +145,10 @@ public class E : MonoBehaviour
     touchV3 = cam.ScreenToWorldPoint(touch);
     for (methodId = 0; methodId < touchStartCallbacks.Count; methodId++)
     {
-      touchStartCallbacks[methodId]();
+      System.Action method = touchStartCallbacks[methodId];
+      method();
+      // A callback that removed itself or an earlier one moved the next one down to this index.
+      if (methodId < touchStartCallbacks.Count && touchStartCallbacks[methodId] != method) methodId--;
     }
   }
 
