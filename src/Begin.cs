@@ -36,13 +36,10 @@ public class Begin : MonoBehaviour
 		{
 			enterGameBtn.onClick.AddListener(() =>
 			{
-				// The timer and the splash's own click are cancelled, so OnNext can't start a second
-				// transition.
+				// With the key saved, OnNext goes on to the next scene; it also cancels the timer and
+				// the splash's own click, so neither starts a second transition.
 				State.SaveStr(IS_FIRST_LOGING_GAME, "true");
-				E.ClearTimeout(timeOut);
-				btn.onClick.RemoveListener(OnNext);
-				contSplash.StartHide();
-				GoToScene();
+				OnNext();
 			});
 			exitGameBtn.onClick.AddListener(() => {
 				Application.Quit();
