@@ -173,13 +173,13 @@ public class A : MonoBehaviour
 		return strLevel;
 	}
 
-	public static void SetColorByAlpha(ref Color _color, Color _donorСolor, int pow)
+	public static void SetColorByAlpha(ref Color _color, Color _donorColor, int pow)
 	{
 		float alpha = Mathf.Pow(_color.a, pow);
 		float color = 1 - alpha;
-		_color.r = _donorСolor.r * color + alpha;
-		_color.g = _donorСolor.g * color + alpha;
-		_color.b = _donorСolor.b * color + alpha;
+		_color.r = _donorColor.r * color + alpha;
+		_color.g = _donorColor.g * color + alpha;
+		_color.b = _donorColor.b * color + alpha;
 	}
 
 	public static void SetTextureColor(Texture2D texture, Texture2D textureDonor, Color color)

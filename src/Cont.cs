@@ -15,7 +15,7 @@ public class Cont {
     private float linesUpAlpha, psUpAlpha, linesDownAlpha;
     private readonly float minAlpha = 0.35f;
     private float psDownAlpha = 1f, alphaSpeed = 0.95f;
-    public Vector2 angleСorrection;
+    public Vector2 angleCorrection;
 
     public List<Line> linesList = new List<Line>();
     public List<Vector3> particlesPosList = new List<Vector3>();
@@ -31,8 +31,8 @@ public class Cont {
     public void SetPivot(Vector2 _pivot) {
         tf.position = pivot = _pivot;
         // The angle of the pivot as seen from the camera, found from its offset over the distance.
-        angleСorrection.y = Mathf.Asin(pivot.y / Vector3.Distance(pivot, A.camTf.position));
-        angleСorrection.x = Mathf.Asin(pivot.x / Vector3.Distance(pivot, A.camTf.position));
+        angleCorrection.y = Mathf.Asin(pivot.y / Vector3.Distance(pivot, A.camTf.position));
+        angleCorrection.x = Mathf.Asin(pivot.x / Vector3.Distance(pivot, A.camTf.position));
     }
 
     public void StartShow() {

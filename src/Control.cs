@@ -57,7 +57,7 @@ public class Control {
             SetRandomRotation(A.conts[i]);
         }
 
-        E.AddUpdate(RotateСhaoticallyCont);
+        E.AddUpdate(RotateChaoticallyCont);
         A.startTime = Time.time;
         GameSDKAd.Instance.LoadOrShowBannerAd();
     }
@@ -75,13 +75,13 @@ public class Control {
         activeCont.StartShow();
     }
 
-    private void RotateСhaoticallyCont() {
+    private void RotateChaoticallyCont() {
         for(int i = 0;i < A.conts.Length;i++) {
-            RotateСhaoticallyCurrentCont(A.conts[i]);
+            RotateChaoticallyCurrentCont(A.conts[i]);
         }
     }
 
-    private void RotateСhaoticallyCurrentCont(Cont cont) {
+    private void RotateChaoticallyCurrentCont(Cont cont) {
         cont.tf.RotateAround(cont.pivot, chaoticallyDir, chaoticallyAngle);
         // The intro spin slows by 2% per call, and this runs once per container, so more
         // containers slow it faster.
@@ -94,7 +94,7 @@ public class Control {
         for(int i = 1;i < A.conts.Length;i++) {
             A.conts[i].StartHide();
         }
-        E.RemoveUpdate(RotateСhaoticallyCont);
+        E.RemoveUpdate(RotateChaoticallyCont);
         E.RemoveTouchStart(InitRotation);
     }
 
