@@ -265,7 +265,7 @@ public class Plexus {
         }
     }
 
-    private void CreateGreed() {
+    private void CreateGrid() {
         int i = 0;
         for (; i <= regionsCountByX; i ++) {
            LinePlexus l = new LinePlexus(linePref, plexusCont.transform, 0.02f, Color.white);

@@ -146,9 +146,9 @@ public class SVG
     /// Shifts the drawing so a 1000-wide image is centred on the origin: x in 0..1000 goes to
     /// -500..500, and y, already negated, goes from 0..-1000 to 500..-500.
     /// </summary>
-    private static void AddLineToList(Line _line, int _colorId)
+    private static void AddLineToList(Line _line, int _startId)
     {
-        SetLineColor(_line, _colorId);
+        SetLineColor(_line, _startId);
         _line.points[0].x -= imageHalfWidth;
         _line.points[0].y += imageHalfWidth;
         _line.points[1].x -= imageHalfWidth;
@@ -243,17 +243,17 @@ public class SVG
     }
 
     /// <summary>
-    /// Arguments are indexes into strPoints, not coordinates; colorId is the element's start index
-    /// used to find its colour class.
+    /// Arguments are indexes into strPoints, not coordinates; startId0 is the element's start
+    /// index, used to find its colour class.
     /// </summary>
-    private static void CreateLine(int x0, int y0, int x1, int y1, int colorId)
+    private static void CreateLine(int x0, int y0, int x1, int y1, int startId0)
     {
         Line line = new Line("line");
         line.points[0].x = GetFloatFromStr(strPoints[x0]);
         line.points[0].y = -GetFloatFromStr(strPoints[y0]);
         line.points[1].x = GetFloatFromStr(strPoints[x1]);
         line.points[1].y = -GetFloatFromStr(strPoints[y1]);
-        AddLineToList(line, colorId);
+        AddLineToList(line, startId0);
     }
 
     //PATH---------------------------------------------------------------------------
