@@ -80,7 +80,7 @@ public class A : MonoBehaviour
 		camTf = go.transform;
 		Application.targetFrameRate = 60;
 #if UNITY_IOS || UNITY_ANDROID
-		aspectRatio = (float)Screen.width / (float)Screen.height;
+		aspectRatio = (float)Screen.width / Screen.height;
 		if (aspectRatio <= 1) isVertical = true;
 		SetScaleIfIpad();
 #endif

@@ -41,7 +41,7 @@ public class Generator : MonoBehaviour
 
     // Angle of one rotational segment in radians; with 6 segments this is about 1.047 (60
     // degrees).
-    anglePart = Mathf.PI*2 / (float)segmentsAmount;
+    anglePart = Mathf.PI*2 / segmentsAmount;
 
     
     Vector3 [] line3DPoints;
@@ -163,8 +163,8 @@ public class Generator : MonoBehaviour
     // are always valid.
     float yWideMin = R;
     float yWideMax = 0;
-    float extremePointId0=0;
-    float extremePointId1=0;
+    int extremePointId0=0;
+    int extremePointId1=0;
     for(int n=0;n<pointsInSegmentAmount;n++)
     {
       vector2 = Vector2.zero;
@@ -188,10 +188,10 @@ public class Generator : MonoBehaviour
       pointsList[n] = vector2*fitFactor;
     }
     //swap values
-    Vector2 bufferVec = pointsList[(int)extremePointId0];
-    Vector2 bufferVec2 = pointsList[(int)extremePointId1];
-    pointsList[(int)extremePointId0] = pointsList[0];
-    pointsList[(int)extremePointId1] = pointsList[1];
+    Vector2 bufferVec = pointsList[extremePointId0];
+    Vector2 bufferVec2 = pointsList[extremePointId1];
+    pointsList[extremePointId0] = pointsList[0];
+    pointsList[extremePointId1] = pointsList[1];
     pointsList[0] = bufferVec;
     pointsList[1] = bufferVec2;
 
@@ -244,7 +244,7 @@ public class Generator : MonoBehaviour
     for(int n=0;n<Form.linesList.Count;n++)
     {
       _line = Form.linesList[n];
-      linesSum += Vector2.Distance((Vector2)_line.points[0],(Vector2)_line.points[1])*2*segmentsAmount;
+      linesSum += Vector2.Distance(_line.points[0],_line.points[1])*2*segmentsAmount;
       if(linesSum>linesSumMaxBorder)
       {
         linesSum = oldSum;
@@ -256,13 +256,13 @@ public class Generator : MonoBehaviour
   static void JoinRandom(int _i)
   {
     line = new Line();
-    line.points[0] = (Vector3)pointsList[_i];
+    line.points[0] = pointsList[_i];
     var f = UnityEngine.Random.Range(0,pointsInSegmentAmount);
     // Steps past the start point to avoid a zero-length line, wrapping to 0 at the end of the
     // range.
     if(f==_i) f++;
     if(f==pointsInSegmentAmount) f=0;
-    line.points[1] = (Vector3)pointsList[f];
+    line.points[1] = pointsList[f];
 
     SumLines();
     if(stopNewLine)
@@ -274,10 +274,10 @@ public class Generator : MonoBehaviour
   static void ConnectInSeries(int _i)
   {
     line = new Line();
-    line.points[0] = (Vector3)pointsList[_i];
+    line.points[0] = pointsList[_i];
     var f = _i+1;
     if(f==pointsInSegmentAmount) f=0;
-    line.points[1] = (Vector3)pointsList[f];
+    line.points[1] = pointsList[f];
 
     SumLines();
     if(stopNewLine)
@@ -291,8 +291,8 @@ public class Generator : MonoBehaviour
     for(int n=_i+1;n<_amount;n++)
     {
       line = new Line();
-      line.points[0] = (Vector3)pointsList[_i];
-      line.points[1] = (Vector3)pointsList[n];
+      line.points[0] = pointsList[_i];
+      line.points[1] = pointsList[n];
 
       SumLines();
       if(stopNewLine)
@@ -414,7 +414,7 @@ static void RotateStarTop()
     // Uses the scaled radius because these points are in display space, while the final colours
     // use unscaled 2D positions.
     float R = Generator.R*Form.scale;
-    _line.SetGradient(GetColorByDist(Vector3.Distance(Vector3.zero,(Vector3)_line.points[0]),R),GetColorByDist(Vector3.Distance(Vector3.zero,(Vector3)_line.points[1]),R));
+    _line.SetGradient(GetColorByDist(Vector3.Distance(Vector3.zero,_line.points[0]),R),GetColorByDist(Vector3.Distance(Vector3.zero,_line.points[1]),R));
   }
 
   public static void SetCenterLinesFinalColors2D()
@@ -424,7 +424,7 @@ static void RotateStarTop()
     for(int n=0;n<Form.linesList.Count;n++)
     {
       _line = Form.linesList[n];
-      _line.SetFinalGradient(GetColorByDist(Vector2.Distance(Vector2.zero,(Vector2)_line.points[0]),R),GetColorByDist(Vector2.Distance(Vector2.zero,(Vector2)_line.points[1]),R));
+      _line.SetFinalGradient(GetColorByDist(Vector2.Distance(Vector2.zero,_line.points[0]),R),GetColorByDist(Vector2.Distance(Vector2.zero,_line.points[1]),R));
     }
   }
 

@@ -80,7 +80,7 @@ public class Spots {
             } else {
                 // Later spots reuse the colour of an earlier spot, since only indices below i are
                 // picked.
-                _color = (Color)partSys.GetParticle(UnityEngine.Random.Range(0, i)).startColor;
+                _color = partSys.GetParticle(UnityEngine.Random.Range(0, i)).startColor;
             }
 
             color.r = _color.r;
@@ -146,7 +146,7 @@ public class Spots {
     }
 
     private void SetAlphaByDistance() {
-        color = (Color)particle.startColor;
+        color = particle.startColor;
         // Alpha grows with squared distance from the centre and is capped at alpha. At distance 7
         // it is 0.6 * 0.4 = 0.24.
         color.a = alpha * Mathf.Pow(Vector3.Distance(center, particle.position)/7, 2) * 0.4f;

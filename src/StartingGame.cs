@@ -140,7 +140,7 @@ public class StartingGame : MonoBehaviour
     public void MoveMomentum()
     {
         // Spin decays by 4% per frame from 4 degrees; it falls under 0.1 after about 90 frames.
-        degree *= (float)0.96; ;
+        degree *= 0.96f;
         A.conts[0].tf.RotateAround(A.conts[0].pivot, Vector3.up, degree);
 
         if(degree < 0.1f)
@@ -158,7 +158,7 @@ public class StartingGame : MonoBehaviour
 
     public void MoveMomentum2()
     {
-        degree *= (float)0.97;
+        degree *= 0.97f;
         A.conts[0].tf.RotateAround(A.conts[0].pivot, Vector3.up, degree);
     }
 
@@ -166,7 +166,7 @@ public class StartingGame : MonoBehaviour
     {
         // Fades in over about 34 frames in steps of 0.03. The position is captured only at full
         // alpha, so the slide starts from the circle's placed spot.
-        touchColor.a += (float)0.03;
+        touchColor.a += 0.03f;
         touchCircleSr.color = touchColor;
 
         if (touchColor.a >= 1)
@@ -185,7 +185,7 @@ public class StartingGame : MonoBehaviour
         // Speed decays by 3% per frame. Ending depends on x reaching 3, so the start position and
         // the 0.3 speed must allow for that, or this step never ends.
         touchPos.x += touchSpeed;
-        touchSpeed *= (float)0.97;
+        touchSpeed *= 0.97f;
 
         touchCircle.transform.position = touchPos;
 
@@ -215,7 +215,7 @@ public class StartingGame : MonoBehaviour
 
     private void SetDownTouchPath()
     {
-        touchColor.a -= (float)0.02;
+        touchColor.a -= 0.02f;
         touchCircleSr.color = touchPathSR.color = touchColor;
 
         if (touchColor.a <= 0)
@@ -229,7 +229,7 @@ public class StartingGame : MonoBehaviour
     /// </summary>
     private void RotToEnd()
     {
-        rot.y *= (float)0.93;
+        rot.y *= 0.93f;
 
         if(rot.y < 0.0005f)
         {
