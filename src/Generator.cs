@@ -157,7 +157,6 @@ public class Generator : MonoBehaviour
   static void SetRandomPoints()
   {
     Vector2 vector2;
-    float R = Generator.R;
 
     // Min starts at R and max at 0, so the first point always updates both and the extreme indices
     // are always valid.
@@ -389,12 +388,11 @@ static void RotateStarTop()
 
     NewAngle = NewAngle + _angle;
 
-    Vector2 _newPoint = new Vector2()
+    return new Vector2()
     {
       x = R * Mathf.Cos(NewAngle),
       y = R * Mathf.Sin(NewAngle)
     };
-    return _newPoint;
   }
 
   public static float linesSum;

@@ -90,9 +90,7 @@ public class Line
 
 	void SetAlphaLocal(float alpha)
 	{
-		ref var first = ref grAlphaKeys[0];
-		ref var second = ref grAlphaKeys[1];
-		first.alpha = second.alpha = alpha;
+		grAlphaKeys[0].alpha = grAlphaKeys[1].alpha = alpha;
 	}
 	void SetRGBA()
 	{

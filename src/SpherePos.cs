@@ -146,11 +146,10 @@ public class SpherePos : MonoBehaviour
         SetStartEndPoint();
 
         Vector3 delta = startPoint - endPoint;
-        Vector3 tempSP = startPoint;
         Vector3 tempEP = endPoint;
         // Pulls both ends inward by up to 2% of their gap, so clamped points sit just inside the
         // sphere.
-        endPoint = tempSP - delta * Random.Range(0.98f, 1f);
+        endPoint = startPoint - delta * Random.Range(0.98f, 1f);
         startPoint = delta * Random.Range(0.98f, 1f) + tempEP;
 
         Vector3 Calc()
