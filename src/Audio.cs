@@ -34,13 +34,13 @@ public class Audio : MonoBehaviour
 	{
 		// Start index of the 0 to 4 music playlist; ChangeMusic advances before choosing, so the
 		// first track after a change is id + 1.
-		id = Random.Range(0, 5);
+		id = Random.Range(0, musicClips.Length);
 		audioSource.volume = 0.6f;
-		for (int i = 0; i < 4; i++)
+		for (int i = 0; i < sounds.Length; i++)
 		{
 			soundsClips[i] = Resources.Load("sounds/" + sounds[i]) as AudioClip;
 		}
-		for (int i = 0; i < 5; i++)
+		for (int i = 0; i < musicClips.Length; i++)
 		{
 			musicClips[i] = Resources.Load("music/" + i.ToString()) as AudioClip;
 		}

@@ -49,7 +49,7 @@ public class BtnDifficulty : EventTrigger
             State.SaveInt("difficulty", State.difficultyId);
 
 
-            for (int i = 0; i < 2; i++)
+            for (int i = 0; i < btns.Length; i++)
                 btns[i].tx.text = btns[i].name;
 
             Btn b = btns[State.difficultyId];
@@ -100,7 +100,7 @@ public class BtnDifficulty : EventTrigger
         btns[0] = new Btn("_normal");
         btns[1] = new Btn("_hard");
 
-        for (int i = 0; i < 2; i++)
+        for (int i = 0; i < btns.Length; i++)
             btns[i].tx.text = btns[i].name;
 
         GameObject.Find("btnCloseDifficulty").GetComponent<Button>().onClick.AddListener(() => 

@@ -26,9 +26,7 @@ public class Generator : MonoBehaviour
   {
     stopNewLine = false;
 
-    // Random.Range(int,int) excludes the upper bound, so 0..12 covers every entry of
-    // segmentsAmounts; keep the 13 in step with the array length.
-    segmentsAmount = segmentsAmounts[UnityEngine.Random.Range(0,13)];
+    segmentsAmount = segmentsAmounts[UnityEngine.Random.Range(0,segmentsAmounts.Length)];
     if(UnityEngine.Random.Range(0f,1f)>0.55f)
       pointsInSegmentAmount = UnityEngine.Random.Range(3,33);
     else
@@ -219,7 +217,7 @@ public class Generator : MonoBehaviour
       // two segments wide.
       border = UnityEngine.Random.Range(anglePart*2,Mathf.PI);
 
-      SetPointAngle = _SetPointAngle[UnityEngine.Random.Range(0,5)];
+      SetPointAngle = _SetPointAngle[UnityEngine.Random.Range(0,_SetPointAngle.Length)];
       curId=0;
       while(curId<pointsList.Count)
       {
@@ -585,6 +583,6 @@ static System.Action[] _SetPointAngle = new System.Action[]{
     else
     pointsList[curId] = RotateAngle(pointsList[curId],Random.Range(0f,border));
   },
-  ()=>{_SetPointAngle[UnityEngine.Random.Range(0,5)]();}
+  ()=>{_SetPointAngle[UnityEngine.Random.Range(0,_SetPointAngle.Length)]();}
 };
 }

@@ -134,7 +134,7 @@ public class Menu : MonoBehaviour
             GameObject.Find ("Hearts").GetComponent<Image> ().overrideSprite = sprites[2];
 
             // All five generators share one handler: image 1 with a random form.
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < generators.Length; i++)
             {
                 generators[i] = GameObject.Find ("Generator" + i);
                 generators[i].GetComponent<Image> ().overrideSprite = sprites[i + 3];

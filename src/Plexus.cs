@@ -77,7 +77,7 @@ public class Plexus {
         regionHeight = plexusHeight / regionsCountByY;
         // A point links only to points closer than 90% of a region width, so any partner lies in
         // the same or an adjacent region. Example: 15 / 4 * 0.9 = 3.375.
-        minPointDist = (plexusWidth / regionsCountByX) * 0.9f;
+        minPointDist = regionWidth * 0.9f;
 
         plexusCont = GameObject.Find("plexusCont");
         plexusCont.transform.position = new Vector3(0, 0, 6);
@@ -340,7 +340,7 @@ class LinePlexus {
     private float GetZ(Vector3 dir) {
         hyp = Mathf.Sqrt(Mathf.Pow(dir.x, 2) + Mathf.Pow(dir.y, 2));
         // Acos gives 0..180 degrees; the sign of y extends it to a full -180..180 range.
-        angle = Mathf.Acos(dir.x / hyp) * 57.29578f;
+        angle = Mathf.Acos(dir.x / hyp) * Mathf.Rad2Deg;
         if (dir.y < 0) {
             angle *= -1;
         }

@@ -13,7 +13,7 @@ public class Stars
 
     public Stars ()
     {
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < stars.Length; i++)
         {
             star = stars [i] = new Star ();
             star.go = GameObject.Find ("Star" + (i + 1));
@@ -25,7 +25,7 @@ public class Stars
 
     public void SetInactive ()
     {
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < stars.Length; i++)
         {
             stars [i].go.SetActive (false);
         }

@@ -43,7 +43,7 @@ public class StartingGame : MonoBehaviour
         gameScene = GameObject.Find("gameScene");
 
         A.camTf.position = new Vector3(0f, 0, -22);
-        A.cam.nearClipPlane = 7 + 0;
+        A.cam.nearClipPlane = 7;
         
         if(A.isVertical)
         {
