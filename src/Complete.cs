@@ -190,7 +190,7 @@ public class Complete {
         points.text = priorPoints + " " + A.text["_points"];
         completeLevelText.text = A.imageId + "";
 
-        // Registered twice, so the text updates two times per frame.
+        // Registered again below; AddUpdate ignores the repeat, so this runs once a frame.
         E.AddUpdate(SetPointsText);
 
         addedPointsTx.SetActive(true);
