@@ -43,13 +43,13 @@ public class SpherePos : MonoBehaviour
         startPoint = endPoint = Vector3.zero;
 
         // Finds where the camera ray through this point's radius enters and leaves the sphere,
-        // then turns those points back toward the point's own angle. At the centre (hip 0) x and y
+        // then turns those points back toward the point's own angle. At the centre (hyp 0) x and y
         // stay 0.
-        float hip = Mathf.Sqrt(Mathf.Pow(curPoint.x, 2) + Mathf.Pow(curPoint.y, 2)); //hypotenuse
-        if (hip != 0)
+        float hyp = Mathf.Sqrt(Mathf.Pow(curPoint.x, 2) + Mathf.Pow(curPoint.y, 2)); //hypotenuse
+        if (hyp != 0)
         {
-            CalculateIntersectionPoints(hip, tangentZ);
-            float angle = Mathf.Asin(curPoint.y / hip);
+            CalculateIntersectionPoints(hyp, tangentZ);
+            float angle = Mathf.Asin(curPoint.y / hyp);
             startPoint.y = Mathf.Sin(angle) * ins_point2X;
             startPoint.x = Mathf.Sqrt(Mathf.Abs(Mathf.Pow(ins_point2X, 2) - Mathf.Pow(startPoint.y, 2)));
 
@@ -97,10 +97,10 @@ public class SpherePos : MonoBehaviour
 
                 if (Random.Range(0f, 1f) > 0.1f)
                 {
-                    float hip = Vector2.Distance(Vector2.zero, new Vector2(_point.x, _point.y));
-                    // About 90% of the time z is pulled toward 0 by a factor between hip/radius
+                    float hyp = Vector2.Distance(Vector2.zero, new Vector2(_point.x, _point.y));
+                    // About 90% of the time z is pulled toward 0 by a factor between hyp/radius
                     // and 1, so outer points vary less in depth.
-                    pointZ *= Random.Range(hip / sphereRadius, 1f);
+                    pointZ *= Random.Range(hyp / sphereRadius, 1f);
                 }
             }
             else
@@ -209,19 +209,19 @@ public class SpherePos : MonoBehaviour
 
     public static void GetIntersectionWithSphere(Vector3 _point, ref float _startZ, ref float _endZ)
     {
-        float hip = Mathf.Sqrt(Mathf.Pow(_point.x, 2) + Mathf.Pow(_point.y, 2));
-        CalculateIntersectionPoints(hip, tangentZ);
+        float hyp = Mathf.Sqrt(Mathf.Pow(_point.x, 2) + Mathf.Pow(_point.y, 2));
+        CalculateIntersectionPoints(hyp, tangentZ);
         _startZ = ins_point2Z;
         _endZ = ins_point1Z;
     }
 
-    public static void SetTangentZR(float hip)
+    public static void SetTangentZR(float hyp)
     {
-        // With the camera at distance hip from the sphere centre, gives where the tangent from the
+        // With the camera at distance hyp from the sphere centre, gives where the tangent from the
         // camera touches: tangentZ is that z and ratioR is the tangent circle's radius over
         // sphereRadius.
-        float ratioD = Mathf.Pow(hip, 2) - Mathf.Pow(sphereRadius, 2); //distance from camera to cicle
-        float a = ratioD / hip;
+        float ratioD = Mathf.Pow(hyp, 2) - Mathf.Pow(sphereRadius, 2); //distance from camera to cicle
+        float a = ratioD / hyp;
         tangentZ = A.camTf.position.z - a;
         ratioR = Mathf.Sqrt(Mathf.Abs(ratioD - Mathf.Pow(a, 2))) / sphereRadius;
     }
@@ -236,15 +236,15 @@ public class SpherePos : MonoBehaviour
 
         float linkP = A.camTf.position.z - fy * A.camTf.position.x;
 
-        float xxx = 1 + Mathf.Pow(fy, 2);
-        float yyy = 2 * fy * linkP;
-        float zzz = Mathf.Pow(linkP, 2) - Mathf.Pow(sphereRadius, 2);
-        float rrr = Mathf.Sqrt(Mathf.Abs(Mathf.Pow(yyy, 2) - 4 * xxx * zzz));
-        float ins_x2 = 2 * xxx;
+        float a = 1 + Mathf.Pow(fy, 2);
+        float b = 2 * fy * linkP;
+        float c = Mathf.Pow(linkP, 2) - Mathf.Pow(sphereRadius, 2);
+        float sqrtD = Mathf.Sqrt(Mathf.Abs(Mathf.Pow(b, 2) - 4 * a * c));
+        float ins_x2 = 2 * a;
 
-        ins_point1X = (-yyy + rrr) / ins_x2;
+        ins_point1X = (-b + sqrtD) / ins_x2;
         ins_point1Z = fy * ins_point1X + linkP;
-        ins_point2X = (-yyy - rrr) / ins_x2;
+        ins_point2X = (-b - sqrtD) / ins_x2;
         ins_point2Z = fy * ins_point2X + linkP;
     }
 }
