@@ -33,7 +33,7 @@ public class PlayTests
         return menu[(text - 1)..(text + 3)];
     }
 
-    static float Alpha(string shown) => float.Parse(shown.Split('\n')[0].Split(" alpha ")[1].Split(' ')[0], System.Globalization.CultureInfo.InvariantCulture);
+    internal static float Alpha(string shown) => float.Parse(shown.Split('\n')[0].Split(" alpha ")[1].Split(' ')[0], System.Globalization.CultureInfo.InvariantCulture);
 
     static bool Solved(GameSession game) => game.Do("show completeStatsLayer").StartsWith("completeStatsLayer group alpha 1");
 

@@ -113,7 +113,7 @@ public class SceneTests
         string after = game.Do("wait 5", "show plexusCont");
         var lines = after.Split('\n').Where(l => l.Contains("sprite alpha")).ToArray();
         Assert.NotEmpty(lines);
-        Assert.All(lines, l => Assert.True(float.Parse(l.Split(" alpha ")[1].Split(' ')[0], CultureInfo.InvariantCulture) <= 0.1f));
+        Assert.All(lines, l => Assert.True(PlayTests.Alpha(l) <= 0.1f));
         Assert.NotEqual(before.Split('\n').Skip(1), after.Split('\n').Skip(1));
         Assert.Contains("particles 6 alpha", Line(after, "plexusCont"));
         Assert.NotEqual(Line(before, "plexusCont"), Line(after, "plexusCont"));
